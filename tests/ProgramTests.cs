@@ -38,9 +38,6 @@ namespace OfficeTool.Tests
         [InlineData("missing.doc", "out.pdf", (int)Program.Result.Error_exception)]
         public void ConvertRejectsWrongInput(string input, string output, int expected)
         {
-            File.WriteAllText(Temp("in.txt"), "text");
-            File.WriteAllText(Temp("in.doc"), "{\\rtf1 text\\par}");
-
             Assert.Equal((Program.Result)expected, Program.Convert(input.Length == 0 ? "" : Temp(input), Temp(output)));
         }
 
