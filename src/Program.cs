@@ -134,24 +134,24 @@ namespace OfficeTool
         {
             var assembly = Assembly.GetExecutingAssembly();
 
-            var path_in = "";
+            var resourceName = "";
             if (appToCheck == Apps.Word)
-                path_in = "OfficeTool.test.doc";
+                resourceName = "OfficeTool.test.doc";
             else if (appToCheck == Apps.Excel)
-                path_in = "OfficeTool.test.xls";
+                resourceName = "OfficeTool.test.xls";
             else if (appToCheck == Apps.PowerPoint)
-                path_in = "OfficeTool.test.ppt";
+                resourceName = "OfficeTool.test.ppt";
 
             // Removes the resource prefix to get the bare file name, e.g. "OfficeTool.test.doc"
             // gives "test.doc", written to the temp folder.
-            var fileTemp = path_in.Replace("OfficeTool.", "");
+            var fileTemp = resourceName.Replace("OfficeTool.", "");
 
             var tempFilePath = "";
             var tempFilePathPDF = "";
             try
             {
                 // extract embedded conversion file in a temp file
-                using (Stream stream = assembly.GetManifestResourceStream(path_in))
+                using (Stream stream = assembly.GetManifestResourceStream(resourceName))
                 using (BinaryReader reader = new BinaryReader(stream))
                 {
                     // The whole resource is read in one call; the cast to int limits it to under 2
