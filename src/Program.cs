@@ -222,9 +222,9 @@ namespace OfficeTool
                         application.ScreenUpdating = false;
                         application.Visible = false;
                         application.DisplayAlerts = false;
-                        Excel._Workbook book1 = application.Workbooks.Open(fileInPath);
-                        book1.ExportAsFixedFormat(Excel.XlFixedFormatType.xlTypePDF, filePDFPath);
-                        book1.Close(false, "", false);
+                        Excel._Workbook workbook = application.Workbooks.Open(fileInPath);
+                        workbook.ExportAsFixedFormat(Excel.XlFixedFormatType.xlTypePDF, filePDFPath);
+                        workbook.Close(false, "", false);
                     }
                     finally
                     {
