@@ -26,7 +26,7 @@ namespace OfficeTool
         }
 
         /// <summary>
-        /// The numeric values are not used by the shown code; the names select the Office program.
+        /// The numeric values are not used by this program; the names select the Office program.
         /// </summary>
         public enum Apps
         {
